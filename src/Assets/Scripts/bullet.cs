@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class bullet : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        Fire();
+    }
+
+    void Fire() 
+    {
+        transform.position = new Vector2(transform.position.x, transform.position.y
+            + (float)-0.1);
+    }
+}
