@@ -110,7 +110,7 @@ public static class Program
             var player = Object.FindObjectOfType<Player>();
             var enemies = Object.FindObjectsOfType<EnemyPathing>();
             if (player != null)
-                Input.axes["Horizontal"] = Mathf.Clamp((enemies.Length > 0 ? enemies[0].transform.position.x : 0) - player.transform.position.x, -.1f, .1f);
+                Input.axes["Horizontal"] = Mathf.Clamp((enemies.Length > 0 ? enemies[0].transform.position.x : 0) - player.transform.position.x, -1, 1);
             foreach (var enemyBullet in Object.FindObjectsOfType<bullet>()) Touch(player, enemyBullet);
             foreach (var laser in Object.FindObjectsOfType<Rigidbody2D>())
                 foreach (var enemy in enemies) Touch(enemy, laser);

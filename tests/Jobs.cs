@@ -163,7 +163,7 @@ public class Jobs
         var player = Find<Player>().transform;
         Input.axes["Horizontal"] = .5f;
         Engine.Frame();
-        Assert.Equal(new Vector2(.5f, -4), player.position);
+        Assert.Equal(new Vector2(.5f * Time.deltaTime * 10, -4), player.position);
         Run(1);
         Assert.Equal(5, player.position.x);
     }

@@ -13,6 +13,7 @@ public class Player : MonoBehaviour
 
     int playerHealth = 3;
 
+    [SerializeField] float moveSpeed = 10f;
     [SerializeField] float projectileSpeed;
     [SerializeField] float projectileFiringPeriod;
 
@@ -45,7 +46,7 @@ public class Player : MonoBehaviour
         {
             if (this.gameObject != null) 
             {
-                var deltaX = Input.GetAxis("Horizontal");
+                var deltaX = Input.GetAxis("Horizontal") * Time.deltaTime * moveSpeed;
                 var xPos = transform.position.x + deltaX;
                 xPos = Mathf.Clamp(xPos, -5f, 5f);
                 transform.position = new Vector2(xPos, transform.position.y);
