@@ -80,7 +80,7 @@ public class Player : MonoBehaviour
             var deltaY = 1f;
             var spawnPos = new Vector2(transform.position.x, transform.position.y + deltaY);
             GameObject laser = Instantiate(laserPrefab, spawnPos,
-            Quaternion.identity) as GameObject;
+            Quaternion.identity);
 
             laser.GetComponent<Rigidbody2D>().velocity = new Vector2(0, projectileSpeed);
             source.Play();
