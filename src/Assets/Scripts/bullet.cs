@@ -17,6 +17,6 @@ public class bullet : MonoBehaviour
     void Fire() 
     {
         transform.position = new Vector2(transform.position.x, transform.position.y
-            + (float)-0.1);
+            - 0.1f);
     }
 }
